@@ -95,6 +95,9 @@ namespace mstosq
                     continue;
                 }
                     // CONVERT....
+                // Only the words after the column name are converted, so the name is kept as it is.
+                string _Name = _Command.Split(new char[] {' ', '\t'})[0];
+                _Command = _Command.Substring(_Name.Length);
                 _Command = _Command.Replace("NULL", "");
                 _Command = _Command.Replace("NOT", "");
                 _Command = _Command.Replace("IDENTITY ( 1,1 )", "");
@@ -109,7 +112,7 @@ namespace mstosq
                 _Command = _Command.Replace("Identifier_Identity", "int(32)");
                 _Command = _Command.Replace("Identifier_Payload", "varchar(32)");
 
-                _Command = _Command.Replace(" Nickname ", "varchar(64)");
+                _Command = _Command.Replace(" Nickname ", " varchar(64) ");
                 _Command = _Command.Replace("YesNo", "char(1)");
                 _Command = _Command.Replace("_Datetime", "datetime");
                 // The trailing space keeps this from matching inside longer names, but Identifier_
@@ -123,8 +126,8 @@ namespace mstosq
                 _Command = _Command.Replace("Content", "varchar(2048)");
                 _Command = _Command.Replace("Phone", "varchar(64)");
                 _Command = _Command.Replace("Path", "varchar(256)");
-                _Command = _Command.Replace(" Name ", "varchar(64)");
-                _Command = _Command.Replace(" Value ", "int(11)");
+                _Command = _Command.Replace(" Name ", " varchar(64) ");
+                _Command = _Command.Replace(" Value ", " int(11) ");
                 _Command = _Command.Replace("Push_Token", "varchar(1024)");
                 _Command = _Command.Replace("_Exp", "int(32)");
                 _Command = _Command.Replace("_Percent", "int(11)");
@@ -136,7 +139,7 @@ namespace mstosq
                 _Command = _Command.Replace("Identifier_Password", "varchar(100)");
                 _Command = _Command.Replace("Resource_Name", "varchar(40)");
 
-                _StreamWriter.WriteLine("    " + _Command);
+                _StreamWriter.WriteLine("    " + _Name + _Command);
             }
         }
     }

@@ -45,6 +45,8 @@ namespace mstosq.Tests
                 "    Id Identifier NOT NULL IDENTITY ( 1,1 ),\r\n" +
                 "    Ip Identifier_IP NOT NULL,\r\n" +
                 "    Joined _Datetime NULL,\r\n" +
+                "    Phone_No Phone NULL,\r\n" +
+                "    Nick Nickname NOT NULL,\r\n" +
                 "    CONSTRAINT PK_Member PRIMARY KEY  CLUSTERED (Id ASC,Ip ASC)\r\n" +
                 ")\r\n" +
                 "go\r\n" +
@@ -66,6 +68,8 @@ namespace mstosq.Tests
                 "    Id int(11)  ,\n" +
                 "    Ip varchar(16)  ,\n" +
                 "    Joined datetime ,\n" +
+                "    Phone_No varchar(64) ,\n" +
+                "    Nick varchar(64)  ,\n" +
                 "    primary key(Id,Ip)\n" +
                 ")\n" +
                 ";\n" +
