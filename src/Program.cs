@@ -14,7 +14,6 @@ namespace mstosq
             string _SourcePath = ConfigurationManager.AppSettings["SourcePath"];
             string _TargetPath = ConfigurationManager.AppSettings["TargetPath"];
 
-            Encoding _Text_Encoding_EUC_KR = Encoding.Default;
             StreamWriter _StreamWriter = null;
 
             // Overwrites any existing target; AutoFlush makes each line reach the file as written
@@ -26,9 +25,9 @@ namespace mstosq
             _StreamWriter.WriteLine(";");
 
             bool _IsRead = false;
-            // Encoding.Default is the system ANSI code page, so the source must be saved in that
-            // code page to read correctly.
-            foreach(string _Line in File.ReadAllLines(_SourcePath, _Text_Encoding_EUC_KR))
+            // Encoding.Default is UTF-8 on .NET, so the source must be saved in UTF-8 to read
+            // correctly.
+            foreach(string _Line in File.ReadAllLines(_SourcePath, Encoding.Default))
             {
                 string _Command = _Line.Trim();
                 if(_Command.IndexOf("CREATE TABLE") == 0)
