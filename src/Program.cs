@@ -14,11 +14,9 @@ namespace mstosq
             string _SourcePath = ConfigurationManager.AppSettings["SourcePath"];
             string _TargetPath = ConfigurationManager.AppSettings["TargetPath"];
 
-            StreamWriter _StreamWriter = null;
-
             // Overwrites any existing target; AutoFlush makes each line reach the file as written
             // because the writer is never closed.
-            _StreamWriter = new StreamWriter(_TargetPath, false, System.Text.Encoding.UTF8);
+            StreamWriter _StreamWriter = new StreamWriter(_TargetPath, false, Encoding.UTF8);
             _StreamWriter.AutoFlush = true;
             _StreamWriter.WriteLine();
             _StreamWriter.WriteLine();
